@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using Facebook.Unity;
+
+public class LoginScript : MonoBehaviour {
+    [HideInInspector]
+    public GameObject startPlayerObject;
+    [SerializeField]
+    public GameObject loadBg;
+
+    string access_token;
+
+    // Use this for initialization
+    void Start () {
+        startPlayerObject = GameObject.FindGameObjectWithTag("startPlayer");
+    }
+
+    private void initLogin()
+    {
+
+    }
+	
+	// Update is called once per frame
+	void Update () {
+
+    }
+
+    public void facebookLogin()
+    {
+        loadBg.SetActive(true);
+        var permions = new List<string>();
+        permions.Add("public_profile");
+        permions.Add("email");
+        FB.LogInWithReadPermissions(permions, loginCallBack);
+    }
+
+    public void userInfo(string access_token)
+    {
+        this.access_token = access_token;
+        string graphApiUrl = string.Format("me?fields=id,name,picture&access_token={0}&format=json", access_token);
+        FB.API(graphApiUrl, HttpMethod.GET, userInfoCallback);
+    }
+
+    void OnInitComplete()
+    {
+        Debug.Log("OnInitComplete");
+    }
+
+    void userInfoCallback(IGraphResult result)
+    {
+        if (!string.IsNullOrEmpty(result.Error))
+        {
+            loadBg.SetActive(false);
+            Debug.Log(result.Error);
+        }
+        else if (result.Cancelled)
+        {
+            loadBg.SetActive(false);
+            Debug.Log("Cancelled");
+        }
+        else if (!string.IsNullOrEmpty(result.RawResult))
+        {
+            loadBg.SetActive(false);
+            Debug.Log(result.RawResult);
+            FaceBookUserInfoVo faceBookUserInfoVo = Newtonsoft.Json.JsonConvert.DeserializeObject<FaceBookUserInfoVo>(result.RawResult);
+            faceBookUserInfoVo.access_token = access_token;
+            startPlayerObject.GetComponent<StarScript>().facebookLogin(faceBookUserInfoVo);
+        }
+        else
+        {
+            loadBg.SetActive(false);
+            Debug.Log("Empty");
+        }
+        close();
+    }
+
+    void loginCallBack(IResult result)
+    {
+        string DebugLog = string.Empty;
+        if (result == null)
+        {
+            loadBg.SetActive(false);
+            DebugLog = "Null Response\n";
+            return;
+        }
+
+        // Some platforms return the empty string instead of null.
+        if (!string.IsNullOrEmpty(result.Error))
+        {
+            loadBg.SetActive(false);
+            DebugLog = "Error - Check log for details";
+        }
+        else if (result.Cancelled)
+        {
+            loadBg.SetActive(false);
+            DebugLog = "Cancelled - Check log for details";
+            DebugLog += result.RawResult;
+            DebugLog += result.ToString();
+        }
+        else if (!string.IsNullOrEmpty(result.RawResult))
+        {
+            DebugLog = result.RawResult;
+            FaceBookLoginVoResponse faceBookLoginVoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FaceBookLoginVoResponse>(DebugLog);
+            userInfo(faceBookLoginVoResponse.access_token);
+            DebugLog = "Success Response\n";
+        }
+        else
+        {
+            loadBg.SetActive(false);
+            DebugLog = "Empty Response\n";
+        }
+
+        Debug.Log(DebugLog);
+    }
+
+    public void close()
+    {
+        SceneManager.UnloadSceneAsync("loginScence");
+    }
+}

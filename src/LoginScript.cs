@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,9 +13,16 @@ public class LoginScript : MonoBehaviour {
 
     string access_token;
 
+    private AndroidJavaObject jo;
+
+    private UserHelper userHelper;
+
     // Use this for initialization
     void Start () {
         startPlayerObject = GameObject.FindGameObjectWithTag("startPlayer");
+        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        userHelper = new UserHelper();
     }
 
     private void initLogin()
@@ -113,6 +121,33 @@ public class LoginScript : MonoBehaviour {
         }
 
         Debug.Log(DebugLog);
+    }
+
+    /// <summary>
+    /// google登录
+    /// </summary>
+    public void googleLogin()
+    {
+        loadBg.SetActive(true);
+        StartCoroutine(closeBg());
+        jo.Call("googlesignIn", name, "googleCallBack");
+    }
+
+    IEnumerator closeBg()
+    {
+        yield return new WaitForSeconds(5);
+        loadBg.SetActive(false);
+    }
+
+    /// <summary>
+    ///google登录回调
+    /// </summary>
+    public void googleCallBack(string content)
+    {
+        Debug.Log("unity:" + content);
+        LoginVo vo = JsonUtility.FromJson<LoginVo>(content);
+        GameObject.FindGameObjectWithTag(userHelper.getGoogleTag()).GetComponent<StarScript>().googleLogin(vo);
+        close();
     }
 
     public void close()

@@ -189,7 +189,7 @@ public class PlayerChangeScript : MonoBehaviour
         Debug.Log("unity:" + ss);
         prices = JsonConvert.DeserializeObject<string[]>(ss);
         userHelper.setShopTag(transform.tag);
-        SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Single);
+        SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Additive);
     }
 
     public void flushCoins()

@@ -103,7 +103,7 @@ public class ReviveScript : MonoBehaviour
         Debug.Log("unity:" + ss);
         prices = JsonConvert.DeserializeObject<string[]>(ss);
         userHelper.setShopTag(transform.tag);
-        SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Single);
+        SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Additive);
     }
     
     public void flushCoins()

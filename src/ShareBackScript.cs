@@ -43,7 +43,7 @@ public class ShareBackScript : MonoBehaviour
     public void toMain()
     {
         int _energy = userHelper.getEnergy();
-        if (_energy > 1)
+        if (_energy > 0)
         {
             userHelper.useEnergy();
             SceneManager.LoadScene("mainScence");
@@ -51,7 +51,7 @@ public class ShareBackScript : MonoBehaviour
         else
         {
             userHelper.setEnergyTag(transform.tag);
-            SceneManager.LoadSceneAsync("EnergyScence", LoadSceneMode.Single);
+            SceneManager.LoadSceneAsync("EnergyScence", LoadSceneMode.Additive);
         }
     }
 

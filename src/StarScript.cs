@@ -18,7 +18,6 @@ using System.Text;
 using System.IO;
 using Facebook.Unity;
 using Newtonsoft.Json;
-using UnityEngine.Networking;
 
 public class StarScript : MonoBehaviour
 {
@@ -80,6 +79,7 @@ public class StarScript : MonoBehaviour
 
         this.path = Application.persistentDataPath + "/ImageCache/";
         this.userHelper = new UserHelper();
+        this.userHelper.initUser();
         GameObject currentPlayer = this.getPlayer();
         this.playerTitle.text = currentPlayer.GetComponent<MainPlayer>().title;
         // Spawned at the prefab's own local position with no parent, then scaled to 0.7;

@@ -1,0 +1,4 @@
+public class FaceBookLoginVoResponse
+{
+    public string access_token;
+}

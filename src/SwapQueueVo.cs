@@ -1,0 +1,5 @@
+public class SwapQueueVo
+{
+    public ChangeEnum type;
+    public bool mineSwap;
+}

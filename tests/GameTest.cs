@@ -27,6 +27,15 @@ public abstract class GameTest
         Game.start(data);
     }
 
+    // Starts the game again on saved state that an earlier session left as change makes it.
+    protected static void restart(Action<UserHelper> change)
+    {
+        UserHelper userHelper = new UserHelper();
+        userHelper.initUser();
+        change(userHelper);
+        Game.start(Application.persistentDataPath);
+    }
+
     protected static void click(string name)
     {
         Assert.Equal("", Game.click(name));
@@ -52,15 +61,22 @@ public abstract class GameTest
         return string.Join(",", Engine.loaded);
     }
 
-    // Plays on from the answer buttons, each answer right or wrong, until the round ends.
-    protected void play(bool right)
+    // Plays on until the round ends, answering question n right or wrong as rights[n] says (the last one repeats).
+    protected void play(params bool[] rights)
     {
+        int asked = 0;
+        string question = null;
         while (scenes() == "mainScence" && !shown("win") && !shown("revive") && !shown("failed"))
         {
             wait(0.5f);
             if (shown("buttons"))
             {
-                click(answer(text("question")) == right ? "TRUE" : "FALSE");
+                if (text("question") != question)
+                {
+                    question = text("question");
+                    asked++;
+                }
+                click(answer(question) == rights[Math.Min(asked, rights.Length) - 1] ? "TRUE" : "FALSE");
             }
         }
     }

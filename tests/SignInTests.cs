@@ -42,11 +42,11 @@ public class SignInTests : GameTest
         Assert.True(coins > 50);
 
         Application.persistentDataPath = data + "/phone2";
-        UserHelper userHelper = new UserHelper();
-        userHelper.initUser();
-        userHelper.addUnlockPlayer("art");
-        userHelper.setUserTag("art");
-        Game.start(data + "/phone2");
+        restart(userHelper =>
+        {
+            userHelper.addUnlockPlayer("art");
+            userHelper.setUserTag("art");
+        });
         Assert.Equal(("0", "Artist"), (text("coins"), text("character")));
         click("signIn");
         click("google");

@@ -148,7 +148,9 @@ public static class Scenes
         GameObject change = obj("playerChange", null, "playerChange");
         change.AddComponent<AudioSource>();
         PlayerChangeScript changeScript = change.AddComponent<PlayerChangeScript>();
-        set(changeScript, ("title", text("title", change)), ("coins", text("coins", change)), ("buyObj", button("buy", change, null)),
+        GameObject buy = button("buy", change, null);
+        buy.GetComponent<Image>().sprite = Resources.Load<Sprite>("Pic/using");
+        set(changeScript, ("title", text("title", change)), ("coins", text("coins", change)), ("buyObj", buy),
             ("desc", text("desc", change)), ("cloudLeft", obj("cloudLeft", change)), ("cloudRight", obj("cloudRight", change)),
             ("treeLeft", obj("treeLeft", change)), ("treeRight", obj("treeRight", change)));
         for (int i = 0; i < characters.Length; i++)

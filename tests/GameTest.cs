@@ -66,7 +66,7 @@ public abstract class GameTest
     {
         int asked = 0;
         string question = null;
-        while (scenes() == "mainScence" && !shown("win") && !shown("revive") && !shown("failed"))
+        for (int i = 0; i < 600 && scenes() == "mainScence" && !shown("win") && !shown("revive") && !shown("failed"); i++)
         {
             wait(0.5f);
             if (shown("buttons"))

@@ -30,6 +30,7 @@ public class RoundTests : GameTest
         Assert.NotNull(me());
         wait(8);
         Assert.Equal("Question1", text("tip"));
+        Assert.All(players(), p => Assert.Equal(p.TargetVector, p.transform.localPosition));
         wait(2);
         bool truth = answer(text("question"));
         click(truth ? "TRUE" : "FALSE");

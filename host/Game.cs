@@ -18,6 +18,7 @@ public static class Game
         Application.persistentDataPath = dataPath;
         Scenes.register();
         SceneManager.LoadScene("startScence");
+        // The menu as a player first sees it, once its one-second energy timer has run.
         wait(2);
     }
 

@@ -3,10 +3,7 @@
 using System;
 using UnityEngine;
 
-public class IronSourcePlacement
-{
-    public string placementName;
-}
+public class IronSourcePlacement { }
 
 public static class IronSourceEvents
 {
@@ -16,9 +13,9 @@ public static class IronSourceEvents
 
     internal static void interstitialClosed() { onInterstitialAdClosedEvent?.Invoke(); }
 
-    internal static void rewardedVideoWatched(string placementName)
+    internal static void rewardedVideoWatched()
     {
-        onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement { placementName = placementName });
+        onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement());
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 }
@@ -44,7 +41,7 @@ public class IronSource
     public void showRewardedVideo(string placementName)
     {
         Debug.Log("ad: rewarded video " + placementName + " watched");
-        IronSourceEvents.rewardedVideoWatched(placementName);
+        IronSourceEvents.rewardedVideoWatched();
     }
 
     public void destroyBanner() { Debug.Log("ad: banner removed"); }

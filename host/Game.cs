@@ -39,7 +39,7 @@ public static class Game
         }
     }
 
-    // Runs a button's onClick, then one frame, in which the loads it asked for take place.
+    // Runs the Starts still due, then a button's onClick, then one frame, in which the loads it asked for take place.
     public static string click(string name)
     {
         GameObject target = Engine.objects.LastOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<Button>() != null);
@@ -47,6 +47,7 @@ public static class Game
         {
             return "no button " + name + "\n";
         }
+        Engine.runStarts();
         try
         {
             target.GetComponent<Button>().onClick.Invoke();

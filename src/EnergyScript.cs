@@ -58,6 +58,7 @@ public class EnergyScript : MonoBehaviour
         if (userHelper.getEnergyTag() == "startPlayer")
         {
             GameObject.FindGameObjectWithTag("startPlayer").GetComponent<StarScript>().flushEnergy();
+            GameObject.FindGameObjectWithTag("startPlayer").GetComponent<StarScript>().flushCoins();
         }
     }
 }

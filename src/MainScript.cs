@@ -705,6 +705,7 @@ public class MainScript : BaseMain {
     private void ReviveScript_playerRevie() {
 
         revieCount++;
+        mineIndex = 0;
         if (mineResult) {
             var sort = 100;
             var target = new Vector3(initX[0], initY);

@@ -253,7 +253,7 @@ public class PlayerChangeScript : MonoBehaviour
                 _coins -= showPlayerPrice;
                 userHelper.setCoins(_coins);
                 userHelper.addUnlockPlayer(showPlayerTag);
-                buyObj.GetComponent<Image>().sprite = Resources.Load<Sprite>("Pic/using");
+                changeBtn("using");
                 coins.text = _coins.ToString();
                 GameObject[] players = GameObject.FindGameObjectsWithTag("playerChangeChil");
                 foreach (var player in players)

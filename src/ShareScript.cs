@@ -155,6 +155,7 @@ public class ShareScript : MonoBehaviour
             Debug.Log(result.RawResult);
             FaceBookUserInfoVo facebookUserInfo = JsonUtility.FromJson<FaceBookUserInfoVo>(result.RawResult);
             loginMethod(facebookUserInfo.id, facebookUserInfo.name, facebookUserInfo.picture.data.url, 1, facebookUserInfo.access_token);
+            loadBg.SetActive(false);
         }
         else
         {

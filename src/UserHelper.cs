@@ -172,11 +172,11 @@ public class UserHelper
         {
             return 2;
         }
-        if (user_level>1&&user_level < 3)
+        if (user_level>1&&user_level < 4)
         {
             return 3;
         }
-        return (user_level - 3)/3+2;
+        return (user_level - 4)/3+4;
     }
 
     //获取用户等级进度
@@ -187,11 +187,11 @@ public class UserHelper
         {
             return "0/1";
         }
-        if (user_level > 1 && user_level < 3)
+        if (user_level > 1 && user_level < 4)
         {
             return (user_level - 2) + "/2";
         }
-        return ((user_level - 3) % 3) + "/3";
+        return ((user_level - 4) % 3) + "/3";
     }
 
     //自动增加用户的胜利次数

@@ -157,11 +157,7 @@ namespace UnityEngine
         {
             applyPending();
             frameCount++;
-            foreach (MonoBehaviour behaviour in behaviours().Where(b => !b.started))
-            {
-                behaviour.started = true;
-                call(behaviour, "Start");
-            }
+            runStarts();
             foreach (MonoBehaviour behaviour in behaviours().Where(b => b.started))
             {
                 call(behaviour, "Update");
@@ -182,6 +178,16 @@ namespace UnityEngine
             runCoroutines();
             endOfFrame = false;
             applyPending();
+        }
+
+        // Start runs before a script's first Update and before any input reaches it.
+        public static void runStarts()
+        {
+            foreach (MonoBehaviour behaviour in behaviours().Where(b => !b.started))
+            {
+                behaviour.started = true;
+                call(behaviour, "Start");
+            }
         }
 
         private static void applyPending()

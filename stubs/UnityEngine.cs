@@ -235,7 +235,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
     }
 
     public struct Vector3

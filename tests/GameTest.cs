@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -14,6 +15,8 @@ using Xunit;
 public abstract class GameTest
 {
     protected readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    // The questions play() was asked, in order.
+    protected readonly List<string> asked = new List<string>();
 
     protected GameTest(int seed = 1)
     {
@@ -51,6 +54,17 @@ public abstract class GameTest
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
+    protected static string image(string name)
+    {
+        return GameObject.Find(name).GetComponent<Image>().sprite.name;
+    }
+
+    // What billing answers for a paid purchase; only a test makes one.
+    protected static void paid(string sku)
+    {
+        GameObject.Find(sku).SendMessage("buyCallBack", "{\"sku\":\"" + sku + "\"}");
+    }
+
     protected static bool shown(string name)
     {
         return GameObject.Find(name) != null;
@@ -61,22 +75,21 @@ public abstract class GameTest
         return string.Join(",", Engine.loaded);
     }
 
-    // Plays on until the round ends, answering question n right or wrong as rights[n] says (the last one repeats).
+    // Plays on, a frame at a time, until the round ends; answers question n of this call right or wrong as
+    // rights[n] says (the last one repeats).
     protected void play(params bool[] rights)
     {
-        int asked = 0;
-        string question = null;
-        for (int i = 0; i < 600 && scenes() == "mainScence" && !shown("win") && !shown("revive") && !shown("failed"); i++)
+        int before = asked.Count;
+        for (int i = 0; i < 9000 && scenes() == "mainScence" && !shown("win") && !shown("revive") && !shown("failed"); i++)
         {
-            wait(0.5f);
-            if (shown("buttons"))
+            wait(1f / 30);
+            if (i % 15 == 14 && shown("buttons"))
             {
-                if (text("question") != question)
+                if (text("question") != asked.LastOrDefault())
                 {
-                    question = text("question");
-                    asked++;
+                    asked.Add(text("question"));
                 }
-                click(answer(question) == rights[Math.Min(asked, rights.Length) - 1] ? "TRUE" : "FALSE");
+                click(answer(asked.Last()) == rights[Math.Clamp(asked.Count - before, 1, rights.Length) - 1] ? "TRUE" : "FALSE");
             }
         }
     }

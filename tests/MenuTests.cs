@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : GameTest
@@ -25,7 +24,7 @@ public class MenuTests : GameTest
         Assert.False(music());
         Game.start(data);
         Assert.False(music());
-        Assert.Equal("Pic/OFF", GameObject.Find("sound").GetComponent<Image>().sprite.name);
+        Assert.Equal("Pic/OFF", image("sound"));
         click("sound");
         Assert.True(music());
     }

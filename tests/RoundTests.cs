@@ -77,6 +77,8 @@ public class RoundTests : GameTest
     public void aLossRevivedWithCoinsPutsThePlayerBackAndTheRoundGoesOn()
     {
         restart(userHelper => userHelper.setCoins(150));
+        // A round where the player is knocked out from a place other than the first on its side.
+        UnityEngine.Random.InitState(3);
         click("play");
         play(false);
         Assert.True(shown("revive"));
@@ -85,6 +87,9 @@ public class RoundTests : GameTest
         Assert.False(shown("revive"));
         Assert.NotNull(me());
         Assert.Equal(50, new UserHelper().getCoins());
+        wait(4.5f);
+        // Back alone on its side, the player sees the AIs split over both.
+        Assert.Equal(2, players().Where(p => p != me()).Select(p => p.Result).Distinct().Count());
         play(true);
         Assert.True(shown("win"));
     }
@@ -99,7 +104,7 @@ public class RoundTests : GameTest
         click("100coins");
         Assert.True(shown("revive"));
         // The purchase is paid, as only a test can make it here.
-        GameObject.Find("100coins").SendMessage("buyCallBack", "{\"sku\":\"100coins\"}");
+        paid("100coins");
         Assert.False(shown("revive"));
         Assert.NotNull(me());
         Assert.Equal(0, new UserHelper().getCoins());
@@ -108,13 +113,15 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void aRewardedVideoRevivesThePlayer()
+    public void aRewardedVideoRevivesThePlayerOnceAndASecondLossEndsTheRound()
     {
         click("play");
         play(false);
         click("reviveVideo");
         Assert.False(shown("revive"));
         Assert.NotNull(me());
+        play(false);
+        Assert.Equal("shareFailedScence", scenes());
     }
 
     [Fact]
@@ -146,11 +153,13 @@ public class RoundTests : GameTest
         using (SqliteConnection connection = new SqliteConnection("Data Source=" + data + "/word.db"))
         {
             connection.Open();
-            SqliteDataReader used = new SqliteCommand("SELECT type, COUNT(*) FROM word WHERE isUse = 1 GROUP BY type", connection).ExecuteReader();
+            SqliteDataReader used = new SqliteCommand("SELECT question FROM word WHERE isUse = 1", connection).ExecuteReader();
+            List<string> questions = new List<string>();
             while (used.Read())
             {
-                Assert.Equal(used.GetInt32(1), answers.Single(vo => vo.type == used.GetInt32(0)).winCount);
+                questions.Add(used.GetString(0));
             }
+            Assert.Equal(asked.OrderBy(q => q), questions.OrderBy(q => q));
         }
     }
 }

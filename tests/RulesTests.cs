@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,47 +40,6 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void serverLoginGivesANewAccountAndBringsBackAKnownOne()
-    {
-        UserHelper userHelper = new UserHelper();
-        userHelper.setCoins(700);
-        userHelper.addUnlockPlayer("science");
-        userHelper.addAnswer(3, true);
-        userHelper.addUserWinGameCount();
-        LoginResponse response = userHelper.loginMethod("7", "Ann", "file:///ann.png", 1, "fb-token");
-        Assert.Equal(10000, response.stat);
-        Assert.Equal(1, response.uid);
-        Assert.False(string.IsNullOrEmpty(response.token));
-        Assert.True(userHelper.isLogin());
-
-        Application.persistentDataPath = data + "/phone2";
-        userHelper.initUser();
-        userHelper.setUserTag("art");
-        Assert.False(userHelper.isLogin());
-        Assert.Equal(1, userHelper.loginMethod("7", "Ann", "file:///ann.png", 1, "fb-token").uid);
-        Assert.Equal(700, userHelper.getCoins());
-        Assert.True(userHelper.getUnlockPlayer("science"));
-        Assert.Equal(1, userHelper.getAnswers().Single(vo => vo.type == 3).winCount);
-        Assert.Equal(1, userHelper.getWinGameCount());
-        Assert.Equal(1, userHelper.getAllGameCount());
-        Assert.Equal("normal", userHelper.getUserTag());
-    }
-
-    [Fact]
-    public void serverUpdateNeedsTheAccountsTokenAndAFailedCallIsNoSuccess()
-    {
-        LoginResponse login = new UserHelper().loginMethod("9", "Bo", "file:///bo.png", 2, "");
-        ApiHelper apiHelper = new ApiHelper();
-        List<ProfileVo> profiles = new List<ProfileVo> { new ProfileVo(0) };
-        List<AnswerVo> answers = new List<AnswerVo>();
-        Assert.Equal(10000, apiHelper.updateInfo(GameKey.appId, 2, "9", "", "", "Bo", login.uid, login.token, 1, 3, 1, 40, profiles, answers).stat);
-        Assert.NotEqual(10000, apiHelper.updateInfo(GameKey.appId, 2, "9", "", "", "Bo", login.uid, "stolen", 1, 3, 1, 9999, profiles, answers).stat);
-        Assert.Equal(40, new UserHelper().loginMethod("9", "Bo", "file:///bo.png", 2, "").coins);
-        GameKey.apiUrl = "http://127.0.0.1:1/";
-        Assert.NotEqual(10000, apiHelper.updateInfo(GameKey.appId, 2, "9", "", "", "Bo", login.uid, login.token, 1, 3, 1, 40, profiles, answers).stat);
-    }
-
-    [Fact]
     public void energyComesBackOneEveryFiveMinutesUpToFive()
     {
         UserHelper userHelper = new UserHelper();
@@ -107,8 +64,10 @@ public class RulesTests : GameTest
         Assert.Equal((2, "0/1"), (userHelper.getUserLevel(), userHelper.getUserLevelPress()));
         userHelper.addUserWinGameCount();
         Assert.Equal((3, "0/2"), (userHelper.getUserLevel(), userHelper.getUserLevelPress()));
+        userHelper.addUserWinGameCount();
+        Assert.Equal((3, "1/2"), (userHelper.getUserLevel(), userHelper.getUserLevelPress()));
         userHelper.setWinGameCount(8);
-        Assert.Equal("2/3", userHelper.getUserLevelPress());
+        Assert.Equal((5, "1/3"), (userHelper.getUserLevel(), userHelper.getUserLevelPress()));
     }
 
     [Fact]

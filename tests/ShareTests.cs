@@ -2,16 +2,10 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class ShareTests : GameTest
 {
-    private static string image(string name)
-    {
-        return GameObject.Find(name).GetComponent<Image>().sprite.name;
-    }
-
     private void loseTheRound(int energy)
     {
         restart(userHelper =>
@@ -28,20 +22,32 @@ public class ShareTests : GameTest
     }
 
     [Fact]
-    public void shareFailedCountsTheLossAndSignsInFromThePage()
+    public void shareFailedCountsTheLossAndSignsInWithFacebookFromThePage()
     {
         loseTheRound(1);
         UserHelper userHelper = new UserHelper();
         Assert.Equal((1, 0), (userHelper.getAllGameCount(), userHelper.getWinGameCount()));
-        Assert.Equal(PlayerPrefs.GetInt(GameKey.failedQuestionResult) == 1, answer(text("question")));
+        Assert.Equal(asked.Last(), text("question"));
         click("facebook");
         Assert.False(shown("signInRow"));
+        Assert.False(shown("loading"));
         Assert.True(userHelper.isLogin());
         click("playAgain");
         Assert.Equal("shareFailedScence,EnergyScence", scenes());
         click("closeEnergy");
         click("home");
         Assert.Equal("startScence", scenes());
+    }
+
+    [Fact]
+    public void shareFailedSignsInWithGoogleAndPlaysAgainWithTheLastEnergy()
+    {
+        loseTheRound(2);
+        click("google");
+        Assert.False(shown("signInRow"));
+        Assert.True(new UserHelper().isLogin());
+        click("playAgain");
+        Assert.Equal("mainScence", scenes());
     }
 
     [Fact]
@@ -63,8 +69,15 @@ public class ShareTests : GameTest
     }
 
     [Fact]
-    public void shareSuccessShowsTheGamesQuestionsAndTheSignedInPlayer()
+    public void shareSuccessShowsTheGamesQuestionsAndTheSignedInPlayerThenPlaysAgainWithTheLastEnergy()
     {
+        restart(userHelper =>
+        {
+            while (userHelper.getEnergy() > 2)
+            {
+                userHelper.useEnergy();
+            }
+        });
         click("signIn");
         click("facebook");
         click("play");
@@ -72,14 +85,14 @@ public class ShareTests : GameTest
         wait(12);
         Assert.Equal("shareSuccessScence", scenes());
         Assert.Equal("Pic/share-success-BG-5", image("bg"));
-        Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(PlayerPrefs.GetString("successQuestion" + i), text("question" + i)));
+        Assert.Equal(asked, Enumerable.Range(1, 5).Select(i => text("question" + i)));
         Assert.Equal("Alex Rivers", text("name"));
         Assert.True(shown("photo"));
         click("share");
         wait(0.1f);
         Assert.Single(Directory.GetFiles(data + "/shareImg", "*.png"));
-        click("home");
-        Assert.Equal("startScence", scenes());
+        click("playAgain");
+        Assert.Equal("mainScence", scenes());
     }
 
     [Fact]
@@ -93,6 +106,8 @@ public class ShareTests : GameTest
             Assert.Equal("Pic/share-success-BG-" + count, image("bg"));
             Assert.Equal(count, Enumerable.Range(1, 5).Count(i => shown("question" + i)));
         }
+        click("home");
+        Assert.Equal("startScence", scenes());
     }
 
     [Fact]

@@ -1,30 +1,19 @@
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ShopTests : GameTest
 {
-    private static string image(string name)
-    {
-        return GameObject.Find(name).GetComponent<Image>().sprite.name;
-    }
-
-    // What billing answers for a paid purchase; only a test makes one.
-    private static void paid(string sku)
-    {
-        GameObject.Find(sku).SendMessage("buyCallBack", "{\"sku\":\"" + sku + "\"}");
-    }
-
     [Fact]
     public void aCharacterBoughtWithCoinsIsUsedThenAnotherIsPicked()
     {
-        restart(userHelper => userHelper.setCoins(600));
+        restart(userHelper => userHelper.setCoins(500));
         click("characters");
-        Assert.Equal(("Rookie", "0", "600", "Pic/using"), (text("title"), text("desc").Length.ToString(), text("coins"), image("buy")));
+        Assert.Equal(("Rookie", "0", "500"), (text("title"), text("desc").Length.ToString(), text("coins")));
         click("science");
         Assert.Equal(("Scientist", "Get 10% bonus coins when \n answer science questions correctly", "Pic/buy"), (text("title"), text("desc"), image("buy")));
         click("buy");
-        Assert.Equal(("100", "Pic/using"), (text("coins"), image("buy")));
+        Assert.Equal(("0", "Pic/using"), (text("coins"), image("buy")));
+        click("buy");
+        Assert.Equal(("playerChangeScence", "0"), (scenes(), text("coins")));
         click("normal");
         Assert.Equal("Pic/use", image("buy"));
         click("science");
@@ -32,7 +21,7 @@ public class ShopTests : GameTest
         click("normal");
         click("buy");
         click("home");
-        Assert.Equal(("Rookie", "100"), (text("character"), text("coins")));
+        Assert.Equal(("Rookie", "0"), (text("character"), text("coins")));
         click("characters");
         click("science");
         click("buy");
@@ -44,7 +33,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void charactersCostFiveHundredAndTheAlmightyOneThousandOrOpenTheShop()
+    public void theAlmightyCostsOneThousandOrOpensTheShopWhoseCoinsShowOnThePage()
     {
         restart(userHelper => userHelper.setCoins(999));
         click("characters");
@@ -52,14 +41,12 @@ public class ShopTests : GameTest
         Assert.Equal("Get 10% bonus coins when \n answer All questions correctly", text("desc"));
         click("buy");
         Assert.Equal("playerChangeScence,ShopScence", scenes());
+        Assert.False(new UserHelper().getUnlockPlayer("almighty"));
+        paid("100coins");
         click("closeShop");
-        click("history");
+        Assert.Equal("1099", text("coins"));
         click("buy");
-        Assert.Equal("499", text("coins"));
-        click("art");
-        click("buy");
-        Assert.Equal(("playerChangeScence,ShopScence", "499"), (scenes(), text("coins")));
-        Assert.False(new UserHelper().getUnlockPlayer("art"));
+        Assert.Equal(("playerChangeScence", "99"), (scenes(), text("coins")));
     }
 
     [Fact]
@@ -77,8 +64,10 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void theEnergyOverlayRefillsForCoinsAndSendsThePlayerToTheShopWhenShort()
+    public void theEnergyOverlayOpensAtNoEnergyRefillsForCoinsAndSendsThePlayerToTheShopWhenShort()
     {
+        click("addEnergy");
+        Assert.Equal("startScence", scenes());
         restart(userHelper =>
         {
             for (int i = 0; i < 5; i++)
@@ -90,11 +79,11 @@ public class ShopTests : GameTest
         Assert.Equal(("startScence,EnergyScence", "0"), (scenes(), text("energyCoins")));
         click("refill");
         Assert.Equal("startScence,EnergyScence,ShopScence", scenes());
-        paid("100coins");
-        Assert.Equal("100", text("energyCoins"));
+        paid("500coins");
+        Assert.Equal("700", text("energyCoins"));
         click("closeShop");
         click("refill");
-        Assert.Equal(("startScence", "5", "0"), (scenes(), text("energy"), text("coins")));
+        Assert.Equal(("startScence", "5", "600"), (scenes(), text("energy"), text("coins")));
         wait(1);
         Assert.Equal("5/5", text("energy"));
     }

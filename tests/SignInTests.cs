@@ -2,16 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class SignInTests : GameTest
 {
-    private static string photo()
-    {
-        return GameObject.Find("photo").GetComponent<Image>().sprite.name;
-    }
-
     [Fact]
     public void facebookSignInShowsTheAccountThenTheSameButtonOpensTheProfile()
     {
@@ -19,7 +13,7 @@ public class SignInTests : GameTest
         click("facebook");
         wait(0.1f);
         Assert.Equal("startScence", scenes());
-        Assert.Equal(("Alex Rivers", "photo.png"), (text("name"), photo()));
+        Assert.Equal(("Alex Rivers", "photo.png"), (text("name"), image("photo")));
         Assert.Single(Directory.GetFiles(data + "/ImageCache"));
         Game.start(data);
         Assert.Equal("Alex Rivers", text("name"));
@@ -34,7 +28,7 @@ public class SignInTests : GameTest
         click("signIn");
         click("google");
         wait(0.1f);
-        Assert.Equal(("Sam Lake", "photo.png"), (text("name"), photo()));
+        Assert.Equal(("Sam Lake", "photo.png"), (text("name"), image("photo")));
         click("play");
         play(true);
         wait(12);
@@ -56,7 +50,7 @@ public class SignInTests : GameTest
     }
 
     [Fact]
-    public void signInWithNoFacebookAccountIsCancelledAndTheCoverGoesAway()
+    public void signInWithNoFacebookAccountOrNoServerLeavesThePlayerSignedOutAndTheGameGoesOn()
     {
         Accounts.file = data + "/accounts.json";
         File.WriteAllText(Accounts.file, "{}");
@@ -67,6 +61,18 @@ public class SignInTests : GameTest
         Assert.False(new UserHelper().isLogin());
         click("closeLogin");
         Assert.Equal("startScence", scenes());
+
+        Accounts.file = Path.Combine(AppContext.BaseDirectory, "accounts.json");
+        GameKey.apiUrl = "http://127.0.0.1:1/";
+        click("signIn");
+        click("facebook");
+        Assert.Equal("startScence", scenes());
+        Assert.False(new UserHelper().isLogin());
+        click("signIn");
+        Assert.Equal("startScence,loginScence", scenes());
+        click("closeLogin");
+        click("play");
+        Assert.Equal("mainScence", scenes());
     }
 
     [Fact]
@@ -74,7 +80,14 @@ public class SignInTests : GameTest
     {
         click("signIn");
         click("facebook");
+        click("signIn");
+        Assert.Equal(("Answer 0", "0", "0%"), (text("answer"), text("rounds"), text("victories")));
+        click("home");
         click("play");
+        play(true, false);
+        click("reviveClose");
+        click("failedNext");
+        click("playAgain");
         play(true);
         wait(12);
         click("home");
@@ -82,19 +95,18 @@ public class SignInTests : GameTest
         wait(0.1f);
         Assert.Equal("playerInfoScence", scenes());
         AnswerVo[] answers = new UserHelper().getAnswers();
-        int answered = answers.Sum(vo => vo.winCount);
-        Assert.True(answered > 0);
-        Assert.Equal(("Answer " + answered, "Correct " + answered), (text("answer"), text("correct")));
-        Assert.Equal(("1", "1", "0", "100%"), (text("rounds"), text("win"), text("lost"), text("victories")));
+        Assert.Equal(("Answer " + asked.Count, "Correct " + (asked.Count - 1)), (text("answer"), text("correct")));
+        Assert.Equal(("2", "1", "1", "50%"), (text("rounds"), text("win"), text("lost"), text("victories")));
         Assert.Equal("Alex Rivers", text("name"));
         Assert.True(shown("photo"));
-        // Each line starts at a type's point: 1.6 from the centre when all its answers were right, 0.4 when none was asked.
+        // Each line starts at a type's point, 0.4 from the centre plus 1.2 times the share of its answers that were right.
         LineRenderer[] lines = Engine.objects.Select(o => o.GetComponent<LineRenderer>()).Where(line => line != null).ToArray();
         Assert.Equal(6, lines.Length);
         for (int i = 0; i < 6; i++)
         {
             Vector3 point = lines[i].positions[0];
-            Assert.Equal(answers[i].winCount > 0 ? 1.6 : 0.4, Math.Sqrt(point.x * point.x + (point.y + 0.3) * (point.y + 0.3)), 3);
+            int count = answers[i].winCount + answers[i].wrongCount;
+            Assert.Equal(0.4 + (count > 0 ? 1.2 * answers[i].winCount / count : 0), Math.Sqrt(point.x * point.x + (point.y + 0.3) * (point.y + 0.3)), 3);
         }
         click("home");
         Assert.Equal("startScence", scenes());

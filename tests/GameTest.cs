@@ -39,6 +39,17 @@ public abstract class GameTest
         Game.start(Application.persistentDataPath);
     }
 
+    protected static void restartWithEnergy(int energy)
+    {
+        restart(userHelper =>
+        {
+            while (userHelper.getEnergy() > energy)
+            {
+                userHelper.useEnergy();
+            }
+        });
+    }
+
     protected static void click(string name)
     {
         Assert.Equal("", Game.click(name));

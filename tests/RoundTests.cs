@@ -103,7 +103,6 @@ public class RoundTests : GameTest
         Assert.Equal("mainScence,ShopScence", scenes());
         click("100coins");
         Assert.True(shown("revive"));
-        // The purchase is paid, as only a test can make it here.
         paid("100coins");
         Assert.False(shown("revive"));
         Assert.NotNull(me());

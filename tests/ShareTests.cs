@@ -8,13 +8,7 @@ public class ShareTests : GameTest
 {
     private void loseTheRound(int energy)
     {
-        restart(userHelper =>
-        {
-            while (userHelper.getEnergy() > energy)
-            {
-                userHelper.useEnergy();
-            }
-        });
+        restartWithEnergy(energy);
         click("play");
         play(false);
         click("reviveClose");
@@ -71,13 +65,7 @@ public class ShareTests : GameTest
     [Fact]
     public void shareSuccessShowsTheGamesQuestionsAndTheSignedInPlayerThenPlaysAgainWithTheLastEnergy()
     {
-        restart(userHelper =>
-        {
-            while (userHelper.getEnergy() > 2)
-            {
-                userHelper.useEnergy();
-            }
-        });
+        restartWithEnergy(2);
         click("signIn");
         click("facebook");
         click("play");

@@ -68,13 +68,7 @@ public class ShopTests : GameTest
     {
         click("addEnergy");
         Assert.Equal("startScence", scenes());
-        restart(userHelper =>
-        {
-            for (int i = 0; i < 5; i++)
-            {
-                userHelper.useEnergy();
-            }
-        });
+        restartWithEnergy(0);
         click("addEnergy");
         Assert.Equal(("startScence,EnergyScence", "0"), (scenes(), text("energyCoins")));
         click("refill");

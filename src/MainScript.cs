@@ -857,6 +857,7 @@ public class MainScript : BaseMain {
             WWW www = new WWW(filePath);
             yield return www;
             Texture2D tex2D = www.texture;
+            www.Dispose();
             Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
             spriteRenderer.sprite = mSp;
         } else {

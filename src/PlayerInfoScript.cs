@@ -191,6 +191,7 @@ public class PlayerInfoScript : MonoBehaviour
             WWW www = new WWW(filePath);
             yield return www;
             Texture2D tex2D = www.texture;
+            www.Dispose();
             Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
             userPhoto.sprite = mSp;
             userPhoto.gameObject.SetActive(true);
@@ -260,8 +261,8 @@ public class PlayerInfoScript : MonoBehaviour
         GameObject initLine = Instantiate(linePrefab, transform);
         LineRenderer line = initLine.GetComponent<LineRenderer>();
         line.positionCount = 2;
-        line.startColor = new Color(255, 186, 97);
-        line.endColor = new Color(255, 186, 97);
+        line.startColor = new Color(1f, 186 / 255f, 97 / 255f);
+        line.endColor = new Color(1f, 186 / 255f, 97 / 255f);
         line.startWidth = 0.02f;
         line.endWidth = 0.02f;
         line.SetPositions(argePostions);

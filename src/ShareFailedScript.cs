@@ -55,6 +55,7 @@ public class ShareFailedScript : MonoBehaviour
         texture.ReadPixels(new Rect(0, Screen.height - height + shareTransform.rect.y / 2 + 100, width, Screen.height), 0, 0);
         texture.Apply();
         byte[] bs = texture.EncodeToPNG();
+        Destroy(texture);
         path = path + System.Guid.NewGuid().ToString() + ".png";
         System.IO.File.WriteAllBytes(path, bs);
         jo.Call("sharePicCallBack", "share", "callBack", path);

@@ -156,13 +156,13 @@ public class ShareScript : MonoBehaviour
             FaceBookUserInfoVo facebookUserInfo = JsonUtility.FromJson<FaceBookUserInfoVo>(result.RawResult);
             loginMethod(facebookUserInfo.id, facebookUserInfo.name, facebookUserInfo.picture.data.url, 1, facebookUserInfo.access_token);
             loadBg.SetActive(false);
+            loginObj.SetActive(false);
         }
         else
         {
             Debug.Log("Empty");
             loadBg.SetActive(false);
         }
-        loginObj.SetActive(false);
     }
 
     /// <summary>

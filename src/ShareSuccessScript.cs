@@ -110,6 +110,7 @@ public class ShareSuccessScript : MonoBehaviour
             WWW www = new WWW(filePath);
             yield return www;
             Texture2D tex2D = www.texture;
+            www.Dispose();
             Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
             userPhoto.sprite = mSp;
             userPhoto.gameObject.SetActive(true);
@@ -165,6 +166,7 @@ public class ShareSuccessScript : MonoBehaviour
         texture.ReadPixels(new Rect(0, Screen.height * 0.18f + 25f, width, Screen.height), 0, 0);
         texture.Apply();
         byte[] bs = texture.EncodeToPNG();
+        Destroy(texture);
         path = path + System.Guid.NewGuid().ToString() + ".png";
         System.IO.File.WriteAllBytes(path, bs);
         jo.Call("sharePic", "2", path);

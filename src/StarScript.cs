@@ -317,6 +317,7 @@ public class StarScript : MonoBehaviour
             yield return www;
 
             Texture2D tex2D = www.texture;
+            www.Dispose();
 
             Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
 
@@ -415,6 +416,7 @@ public class StarScript : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         Texture2D tex2D = www.texture;
+        www.Dispose();
         Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
         this.userPhoto.sprite = mSp;
         if (!Directory.Exists(this.path))

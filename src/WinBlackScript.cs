@@ -165,15 +165,15 @@ public class WinBlackScript : MonoBehaviour
             amount = 0f;
         }
 
-        // Alpha rises by 5 per frame until it reaches 255, which takes 51 frames from 0, before
+        // Alpha rises by 5/255 per frame until it reaches 1, which takes 51 frames from 0, before
         // the refreshed level and progress are written.
-        while (this.levelLight.color.a < 255)
+        while (this.levelLight.color.a < 1)
         {
             Color color = this.levelLight.color;
-            float a = color.a + 5f;
-            if (a > 255)
+            float a = color.a + 5 / 255f;
+            if (a > 1)
             {
-                a = 255;
+                a = 1;
             }
 
             this.levelLight.color = new Color(color.r, color.g, color.b, a);
@@ -195,7 +195,7 @@ public class WinBlackScript : MonoBehaviour
         while (this.levelLight.color.a > 0)
         {
             Color color = this.levelLight.color;
-            float a = color.a - 5f;
+            float a = color.a - 5 / 255f;
             if (a < 0)
             {
                 a = 0;
@@ -270,6 +270,11 @@ public class WinBlackScript : MonoBehaviour
     void InterstitialAdClosedEvent()
     {
         SceneManager.LoadScene("shareSuccessScence");
+    }
+
+    void OnDestroy()
+    {
+        IronSourceEvents.onInterstitialAdClosedEvent -= InterstitialAdClosedEvent;
     }
 
     public void showAd()

@@ -89,8 +89,13 @@ namespace UnityEngine
             pending.Add(() => remove(gameObject));
         }
 
+        // OnDestroy runs for the scripts that have started, as Unity runs it for those that woke.
         private static void remove(GameObject gameObject)
         {
+            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().Where(b => b.started))
+            {
+                call(behaviour, "OnDestroy");
+            }
             gameObject.destroyed = true;
             objects.Remove(gameObject);
             foreach (Transform child in gameObject.transform.children.ToList())

@@ -38,9 +38,13 @@ namespace UnityEngine
             return Engine.clone(original, parent);
         }
 
+        // A texture holds nothing outside the managed heap here, so only objects need destroying.
         public static void Destroy(Object obj)
         {
-            Engine.destroy((GameObject)obj);
+            if (obj is GameObject gameObject)
+            {
+                Engine.destroy(gameObject);
+            }
         }
     }
 
@@ -482,7 +486,7 @@ namespace UnityEngine
     }
 
     // Reads file: and http: URLs at once; yield return www resumes on the next frame.
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
         public Texture2D texture { get; private set; }
@@ -494,5 +498,8 @@ namespace UnityEngine
                 : client.GetByteArrayAsync(url).Result;
             texture = new Texture2D(Path.GetFileName(url), bytes);
         }
+
+        // The whole response is read at once, so nothing stays open to release.
+        public void Dispose() { }
     }
 }

@@ -40,9 +40,9 @@ public class EnergyScript : MonoBehaviour
 
     private void openShop()
     {
-        string ss = jo.Call<string>("getPrice");
-        Debug.Log("unity:" + ss);
-        prices = JsonConvert.DeserializeObject<string[]>(ss);
+        string priceJson = jo.Call<string>("getPrice");
+        Debug.Log("unity:" + priceJson);
+        prices = JsonConvert.DeserializeObject<string[]>(priceJson);
         userHelper.setShopTag(transform.tag);
         SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Additive);
     }

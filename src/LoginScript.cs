@@ -38,10 +38,10 @@ public class LoginScript : MonoBehaviour {
     public void facebookLogin()
     {
         loadBg.SetActive(true);
-        var permions = new List<string>();
-        permions.Add("public_profile");
-        permions.Add("email");
-        FB.LogInWithReadPermissions(permions, loginCallBack);
+        var permissions = new List<string>();
+        permissions.Add("public_profile");
+        permissions.Add("email");
+        FB.LogInWithReadPermissions(permissions, loginCallBack);
     }
 
     public void userInfo(string access_token)
@@ -86,11 +86,11 @@ public class LoginScript : MonoBehaviour {
 
     void loginCallBack(IResult result)
     {
-        string DebugLog = string.Empty;
+        string message = string.Empty;
         if (result == null)
         {
             loadBg.SetActive(false);
-            DebugLog = "Null Response\n";
+            message = "Null Response\n";
             return;
         }
 
@@ -98,29 +98,29 @@ public class LoginScript : MonoBehaviour {
         if (!string.IsNullOrEmpty(result.Error))
         {
             loadBg.SetActive(false);
-            DebugLog = "Error - Check log for details";
+            message = "Error - Check log for details";
         }
         else if (result.Cancelled)
         {
             loadBg.SetActive(false);
-            DebugLog = "Cancelled - Check log for details";
-            DebugLog += result.RawResult;
-            DebugLog += result.ToString();
+            message = "Cancelled - Check log for details";
+            message += result.RawResult;
+            message += result.ToString();
         }
         else if (!string.IsNullOrEmpty(result.RawResult))
         {
-            DebugLog = result.RawResult;
-            FaceBookLoginVoResponse faceBookLoginVoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FaceBookLoginVoResponse>(DebugLog);
+            message = result.RawResult;
+            FaceBookLoginVoResponse faceBookLoginVoResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FaceBookLoginVoResponse>(message);
             userInfo(faceBookLoginVoResponse.access_token);
-            DebugLog = "Success Response\n";
+            message = "Success Response\n";
         }
         else
         {
             loadBg.SetActive(false);
-            DebugLog = "Empty Response\n";
+            message = "Empty Response\n";
         }
 
-        Debug.Log(DebugLog);
+        Debug.Log(message);
     }
 
     /// <summary>

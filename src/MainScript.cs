@@ -132,14 +132,14 @@ public class MainScript : BaseMain {
     private Vector3 getNewTargetPostion(bool result, int index) {
         if (result) {
             //left
-            var target1 = index / 3;
-            var target2 = target1 * 3 + index;
-            return postionList[target2];
+            var row = index / 3;
+            var slot = row * 3 + index;
+            return postionList[slot];
         } else {
             //right
-            var target1 = (index + 3) / 3;
-            var target2 = target1 * 3 + index;
-            return postionList[target2];
+            var row = (index + 3) / 3;
+            var slot = row * 3 + index;
+            return postionList[slot];
         }
     }
 
@@ -185,25 +185,25 @@ public class MainScript : BaseMain {
             }
         }
 
-        bool b = true;
-        int c = 0;
+        bool picking = true;
+        int tries = 0;
         //随机
         do {
-            if (c == 100) {
+            if (tries == 100) {
                 break;
             }
-            c++;
-            int d = UnityEngine.Random.Range(0, length);
-            if (result == mineResult && d == mineIndex) {
+            tries++;
+            int index = UnityEngine.Random.Range(0, length);
+            if (result == mineResult && index == mineIndex) {
                 continue;
             }
-            if (!list.Contains(d)) {
-                list.Add(d);
+            if (!list.Contains(index)) {
+                list.Add(index);
             }
             if (list.Count == count) {
-                b = false;
+                picking = false;
             }
-        } while (b);
+        } while (picking);
         list.Sort();
         //反向排序
         list.Reverse();
@@ -424,23 +424,23 @@ public class MainScript : BaseMain {
     //交换玩家
     private void swapPlayer(bool mineSwap) {
         //计算出左右两侧玩家数 (必须要有一个但不能全有)
-        int leftIndex1 = leftUsedList.Count == 0 ? 0 : 1;
+        int leftMoveCount = leftUsedList.Count == 0 ? 0 : 1;
         int[] leftIndex;
         if (mineSwap && mineResult) {
             //根据左右玩家数得出下标
             leftIndex = new int[] { mineIndex };
         } else {
-            leftIndex = getAiList(true, leftIndex1, leftUsedList.Count);
+            leftIndex = getAiList(true, leftMoveCount, leftUsedList.Count);
         }
 
         //计算出左右两侧玩家数 (必须要有一个但不能全有)
-        int rightIndex1 = rightUsedList.Count == 0 ? 0 : 1;
+        int rightMoveCount = rightUsedList.Count == 0 ? 0 : 1;
         int[] rightIndex;
         if (mineSwap && !mineResult) {
             //根据左右玩家数得出下标
             rightIndex = new int[] { mineIndex };
         } else {
-            rightIndex = getAiList(false, rightIndex1, rightUsedList.Count);
+            rightIndex = getAiList(false, rightMoveCount, rightUsedList.Count);
         }
 
         if (mineSwap && mineResult) {
@@ -561,13 +561,13 @@ public class MainScript : BaseMain {
 
     private void swapPlayerBit() {
         //计算出左右两侧玩家数 (必须要有一个但不能全有)
-        int leftIndex1 = leftUsedList.Count / UnityEngine.Random.Range(2, 4);
+        int leftMoveCount = leftUsedList.Count / UnityEngine.Random.Range(2, 4);
         //根据左右玩家数得出下标
-        int[] leftIndex = getAiList(true, leftIndex1, leftUsedList.Count);
+        int[] leftIndex = getAiList(true, leftMoveCount, leftUsedList.Count);
 
         //计算出左右两侧玩家数 (必须要有一个但不能全有)
-        int rightIndex1 = rightUsedList.Count / UnityEngine.Random.Range(2, 4);
-        int[] rightIndex = getAiList(false, rightIndex1, rightUsedList.Count);
+        int rightMoveCount = rightUsedList.Count / UnityEngine.Random.Range(2, 4);
+        int[] rightIndex = getAiList(false, rightMoveCount, rightUsedList.Count);
 
         int len = 0;
 

@@ -59,15 +59,15 @@ public class PlayerChangePlayerScript : MonoBehaviour
         {
             playerChangeScript.changeBtn("buy");
         }
-        int a = 0;
+        int price = 0;
         if (transform.name == "normal"){
-            a = 0;
+            price = 0;
         }else if(transform.name == "almighty"){
-            a = 1000;
+            price = 1000;
         }else{
-            a = 500;
+            price = 500;
         }
-        playerChangeScript.changePlayer(transform.name, a);
+        playerChangeScript.changePlayer(transform.name, price);
     }
 
     public void changeBg(){

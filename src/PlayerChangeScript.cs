@@ -185,9 +185,9 @@ public class PlayerChangeScript : MonoBehaviour
 
     public void openShop()
     {
-        string ss = jo.Call<string>("getPrice");
-        Debug.Log("unity:" + ss);
-        prices = JsonConvert.DeserializeObject<string[]>(ss);
+        string priceJson = jo.Call<string>("getPrice");
+        Debug.Log("unity:" + priceJson);
+        prices = JsonConvert.DeserializeObject<string[]>(priceJson);
         userHelper.setShopTag(transform.tag);
         SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Additive);
     }

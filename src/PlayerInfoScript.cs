@@ -256,7 +256,7 @@ public class PlayerInfoScript : MonoBehaviour
         createLine(new Vector3[2] { vectors[5], vectors[0] });
     }
 
-    private void createLine(Vector3[] argePostions)
+    private void createLine(Vector3[] positions)
     {
         GameObject initLine = Instantiate(linePrefab, transform);
         LineRenderer line = initLine.GetComponent<LineRenderer>();
@@ -265,7 +265,7 @@ public class PlayerInfoScript : MonoBehaviour
         line.endColor = new Color(1f, 186 / 255f, 97 / 255f);
         line.startWidth = 0.02f;
         line.endWidth = 0.02f;
-        line.SetPositions(argePostions);
+        line.SetPositions(positions);
     }
 
     public void toHome()

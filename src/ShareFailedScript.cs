@@ -54,10 +54,10 @@ public class ShareFailedScript : MonoBehaviour
         Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0, Screen.height - height + shareTransform.rect.y / 2 + 100, width, Screen.height), 0, 0);
         texture.Apply();
-        byte[] bs = texture.EncodeToPNG();
+        byte[] pngData = texture.EncodeToPNG();
         Destroy(texture);
         path = path + System.Guid.NewGuid().ToString() + ".png";
-        System.IO.File.WriteAllBytes(path, bs);
+        System.IO.File.WriteAllBytes(path, pngData);
         jo.Call("sharePicCallBack", "share", "callBack", path);
         home.SetActive(true);
         yield return null;

@@ -165,10 +165,10 @@ public class ShareSuccessScript : MonoBehaviour
         Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0, Screen.height * 0.18f + 25f, width, Screen.height), 0, 0);
         texture.Apply();
-        byte[] bs = texture.EncodeToPNG();
+        byte[] pngData = texture.EncodeToPNG();
         Destroy(texture);
         path = path + System.Guid.NewGuid().ToString() + ".png";
-        System.IO.File.WriteAllBytes(path, bs);
+        System.IO.File.WriteAllBytes(path, pngData);
         jo.Call("sharePic", "2", path);
         homeBtn.SetActive(true);
         yield return null;

@@ -286,9 +286,9 @@ public class StarScript : MonoBehaviour
 
         // Progress is stored as "current/total", so "3/10" gives a fill of 0.3; the float cast
         // keeps this from being integer division, which would give 0.
-        string[] sps = press.Split('/');
+        string[] pressParts = press.Split('/');
 
-        float amount = Convert.ToInt32(sps[0]) / (float)Convert.ToInt32(sps[1]);
+        float amount = Convert.ToInt32(pressParts[0]) / (float)Convert.ToInt32(pressParts[1]);
 
         this.levelPress.fillAmount = amount;
 
@@ -458,9 +458,9 @@ public class StarScript : MonoBehaviour
     /// </summary>
     public void openShop()
     {
-        string prices = this.jo.Call<string>("getPrice");
-        Debug.Log("unity:" + prices);
-        this.prices = JsonConvert.DeserializeObject<string[]>(prices);
+        string priceJson = this.jo.Call<string>("getPrice");
+        Debug.Log("unity:" + priceJson);
+        this.prices = JsonConvert.DeserializeObject<string[]>(priceJson);
         this.userHelper.setShopTag(this.transform.tag);
         SceneManager.LoadSceneAsync("ShopScence", LoadSceneMode.Additive);
     }

@@ -163,35 +163,35 @@ public class UserHelper
     //获取用户等级
     public int getUserLevel()
     {
-        int user_level = PlayerPrefs.GetInt(GameKey.winGameCount);
-        if(user_level == 0)
+        int winCount = PlayerPrefs.GetInt(GameKey.winGameCount);
+        if(winCount == 0)
         {
             return 1;
         }
-        if (user_level == 1)
+        if (winCount == 1)
         {
             return 2;
         }
-        if (user_level>1&&user_level < 4)
+        if (winCount>1&&winCount < 4)
         {
             return 3;
         }
-        return (user_level - 4)/3+4;
+        return (winCount - 4)/3+4;
     }
 
     //获取用户等级进度
     public string getUserLevelPress()
     {
-        int user_level = PlayerPrefs.GetInt(GameKey.winGameCount);
-        if (user_level == 0 || user_level == 1)
+        int winCount = PlayerPrefs.GetInt(GameKey.winGameCount);
+        if (winCount == 0 || winCount == 1)
         {
             return "0/1";
         }
-        if (user_level > 1 && user_level < 4)
+        if (winCount > 1 && winCount < 4)
         {
-            return (user_level - 2) + "/2";
+            return (winCount - 2) + "/2";
         }
-        return ((user_level - 4) % 3) + "/3";
+        return ((winCount - 4) % 3) + "/3";
     }
 
     //自动增加用户的胜利次数

@@ -115,10 +115,10 @@ public class WinBlackScript : MonoBehaviour
 
         this.levelPressText.text = press;
 
-        string[] sps = press.Split('/');
+        string[] pressParts = press.Split('/');
 
         // With "3/10", the bar starts at 0.3.
-        this.befLevelAmount = Convert.ToInt32(sps[0]) / (float)Convert.ToInt32(sps[1]);
+        this.befLevelAmount = Convert.ToInt32(pressParts[0]) / (float)Convert.ToInt32(pressParts[1]);
 
         this.levelPressImg.fillAmount = this.befLevelAmount;
         this.transform.gameObject.SetActive(true);
@@ -139,8 +139,8 @@ public class WinBlackScript : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         string press = this.userHelper.getUserLevelPress();
-        string[] sps = press.Split('/');
-        float amount = (Convert.ToInt32(sps[0]) + 1f) / Convert.ToInt32(sps[1]);
+        string[] pressParts = press.Split('/');
+        float amount = (Convert.ToInt32(pressParts[0]) + 1f) / Convert.ToInt32(pressParts[1]);
         if (amount > 0)
         {
             while (this.befLevelAmount < amount)

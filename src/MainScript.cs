@@ -208,7 +208,7 @@ public class MainScript : BaseMain {
         //反向排序
         list.Reverse();
         //去重
-        list = (from u in list select u).Distinct().ToList();
+        list = list.Distinct().ToList();
         if (result == mineResult && list.Contains(mineIndex)) {
             list.RemoveAt(mineIndex);
         }
@@ -321,14 +321,14 @@ public class MainScript : BaseMain {
             isRun = false;
             if (currentWord.answer == 0) {
                 StartCoroutine(dieAnimation(true));
-                userHelper.addAnswer(currentWord.type, mineResult ? false : true);
+                userHelper.addAnswer(currentWord.type, !mineResult);
                 if (!mineResult) {
                     var isRed = tagKey.isComType(userHelper.getUserTag(), currentWord.type);
                     coinGameObject.GetComponent<MainCoinScript>().changeCoinValue(isRed ? 11 : 10);
                 }
             } else {
                 StartCoroutine(dieAnimation(false));
-                userHelper.addAnswer(currentWord.type, mineResult ? true : false);
+                userHelper.addAnswer(currentWord.type, mineResult);
                 if (mineResult) {
                     var isRed = tagKey.isComType(userHelper.getUserTag(), currentWord.type);
                     coinGameObject.GetComponent<MainCoinScript>().changeCoinValue(isRed ? 11 : 10);
@@ -858,8 +858,7 @@ public class MainScript : BaseMain {
             yield return www;
             Texture2D tex2D = www.texture;
             www.Dispose();
-            Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
-            spriteRenderer.sprite = mSp;
+            spriteRenderer.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
         } else {
             spriteRenderer.sprite = Resources.Load<Sprite>("Pic/head");
             spriteRenderer.transform.localScale = new Vector3(0.2f, 0.2f);

@@ -40,8 +40,7 @@ public class PlayerChangeScript : MonoBehaviour
         string _tag = userHelper.getUserTag();
         GameObject playerPrefab = Resources.Load<GameObject>(string.Format("prefab/main_player_{0}", _tag));
         usePlayer = Instantiate(playerPrefab, new Vector3(0, 1), Quaternion.identity);
-        string _useTitle = usePlayer.GetComponent<MainPlayer>().title;
-        title.text = _useTitle;
+        title.text = usePlayer.GetComponent<MainPlayer>().title;
         string[] names = playerPrefab.name.Split('_');
         string _type = names[2];
         if (_type == "normal")
@@ -217,8 +216,7 @@ public class PlayerChangeScript : MonoBehaviour
         Destroy(usePlayer);
         GameObject playerPrefab = Resources.Load<GameObject>(string.Format("prefab/main_player_{0}", tag));
         usePlayer = Instantiate(playerPrefab, new Vector3(0, 1), Quaternion.identity);
-        string _useTitle = usePlayer.GetComponent<MainPlayer>().title;
-        title.text = _useTitle;
+        title.text = usePlayer.GetComponent<MainPlayer>().title;
         string[] names = playerPrefab.name.Split('_');
         string _type = names[2];
         if (_type == "normal")

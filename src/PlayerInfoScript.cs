@@ -192,8 +192,7 @@ public class PlayerInfoScript : MonoBehaviour
             yield return www;
             Texture2D tex2D = www.texture;
             www.Dispose();
-            Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
-            userPhoto.sprite = mSp;
+            userPhoto.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
             userPhoto.gameObject.SetActive(true);
         }
     }
@@ -238,7 +237,7 @@ public class PlayerInfoScript : MonoBehaviour
             float y = 0.1f;
             if (answerVo.winCount + answerVo.wrongCount > 0)
             {
-                float k = (float)answerVo.winCount / (float)(answerVo.winCount + answerVo.wrongCount);
+                float k = (float)answerVo.winCount / (answerVo.winCount + answerVo.wrongCount);
                 y = 1.2f * k + 0.1f;
             }
             Debug.Log(y);

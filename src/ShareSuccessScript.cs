@@ -111,8 +111,7 @@ public class ShareSuccessScript : MonoBehaviour
             yield return www;
             Texture2D tex2D = www.texture;
             www.Dispose();
-            Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
-            userPhoto.sprite = mSp;
+            userPhoto.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
             userPhoto.gameObject.SetActive(true);
         }
     }

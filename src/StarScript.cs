@@ -250,8 +250,7 @@ public class StarScript : MonoBehaviour
             int t = 300 - this.userHelper.getEnergyLastTimeDif();
             int minute = t / 60;
             int second = t - minute * 60;
-            string dif = String.Format("0{0}:{1}{2}", minute, second < 10 ? "0" + second : second.ToString(), "+1");
-            this.energyTime.text = dif;
+            this.energyTime.text = String.Format("0{0}:{1}{2}", minute, second < 10 ? "0" + second : second.ToString(), "+1");
             this.energyTime.gameObject.SetActive(true);
         }
         else
@@ -319,9 +318,7 @@ public class StarScript : MonoBehaviour
             Texture2D tex2D = www.texture;
             www.Dispose();
 
-            Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
-
-            this.userPhoto.sprite = mSp;
+            this.userPhoto.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
             // The photo object stays hidden until a texture has been assigned.
             this.userPhoto.gameObject.SetActive(true);
         }
@@ -417,8 +414,7 @@ public class StarScript : MonoBehaviour
         yield return www;
         Texture2D tex2D = www.texture;
         www.Dispose();
-        Sprite mSp = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
-        this.userPhoto.sprite = mSp;
+        this.userPhoto.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0, 0));
         if (!Directory.Exists(this.path))
         {
             Directory.CreateDirectory(this.path);

@@ -485,7 +485,7 @@ public class UserHelper
             return false;
         }
         int look = PlayerPrefs.GetInt(GameKey.lookVideo);
-        return look==1?true:false;
+        return look==1;
     }
 
     public void initLookVideo()

@@ -279,8 +279,7 @@ public class WinBlackScript : MonoBehaviour
 
     public void showAd()
     {
-        bool has = IronSource.Agent.isRewardedVideoAvailable();
-        if (has)
+        if (IronSource.Agent.isRewardedVideoAvailable())
         {
             this.adTime = -1;
             this.videoDone = false;
